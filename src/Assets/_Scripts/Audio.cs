@@ -24,10 +24,12 @@ public class Audio : MonoBehaviour
 
     public void PlayOoh()
     {
+        ooh.Play();
     }
 
     public void PlayWay()
     {
+        way.Play();
     }
 
     public void PlayOhNo()

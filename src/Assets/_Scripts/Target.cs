@@ -101,7 +101,7 @@ public class Target : MonoBehaviour
                 newTargetExplosion.transform.position = this.transform.position;
                 newTargetExplosion.GetComponent<VisualEffect>().Play();
                 newTargetExplosion.SetActive(true);
-                StartCoroutine(DisableExplosionAfterTime(newTargetExplosion));
+                ObjectPool.Inst.StartCoroutine(DisableExplosionAfterTime(newTargetExplosion));
             }
 
             this.gameObject.SetActive(false);
