@@ -133,11 +133,16 @@ public static class Game
         var graphic = Add<BallGFX>(name);
         graphic.body = graphic.gameObject.AddComponent<Rigidbody2D>();
         graphic.targetJoint = graphic.gameObject.AddComponent<TargetJoint2D>();
-        graphic.limbs = new[] { "Arms", "Legs" }.Select(limb => Add<Rigidbody2D>(limb, graphic.transform)).ToArray();
+        graphic.limbs = new[] { Add<Rigidbody2D>("Arms", graphic.transform), Add<Rigidbody2D>("Legs", graphic.transform) };
+        foreach (var limb in graphic.limbs)
+        {
+            limb.gameObject.AddComponent<HingeJoint2D>();
+        }
+
+        // No joint is simulated to hold the bodies to the ball: they float where they are.
         foreach (var body in graphic.GetComponentsInChildren<Rigidbody2D>())
         {
             body.gravityScale = 0;
-            body.gameObject.AddComponent<HingeJoint2D>();
         }
 
         graphic.gameObject.SetActive(false);

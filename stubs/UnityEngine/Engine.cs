@@ -12,7 +12,7 @@ namespace UnityEngine
     public static class Engine
     {
         public const float dt = 0.02f;
-        public static float time;
+        internal static float time;
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<(MonoBehaviour owner, IEnumerator routine)> coroutines = new List<(MonoBehaviour, IEnumerator)>();
         internal static List<GameObject> doomed = new List<GameObject>();
@@ -53,15 +53,12 @@ namespace UnityEngine
             Physics2D.Step();
             Call("Update");
 
-            foreach (var coroutine in coroutines.ToList())
+            foreach (var (owner, routine) in coroutines.ToList())
             {
-                if (!coroutine.owner.gameObject.activeInHierarchy)
+                var waiting = routine.Current is WaitForSeconds wait && time < wait.until;
+                if (!owner.gameObject.activeInHierarchy || !waiting && !routine.MoveNext())
                 {
-                    coroutines.Remove(coroutine);
-                }
-                else if (!(coroutine.routine.Current is WaitForSeconds wait && time < wait.until) && !coroutine.routine.MoveNext())
-                {
-                    coroutines.Remove(coroutine);
+                    coroutines.Remove((owner, routine));
                 }
             }
 
