@@ -80,12 +80,9 @@ namespace UnityEngine
 
         static void Call(string message)
         {
-            foreach (var behaviour in Behaviours().Where(b => b.started))
+            foreach (var behaviour in Behaviours().Where(b => b.started && b.isActiveAndEnabled))
             {
-                if (behaviour.isActiveAndEnabled)
-                {
-                    behaviour.Send(message);
-                }
+                behaviour.Send(message);
             }
         }
     }
