@@ -156,11 +156,12 @@ public static class Game
         var targets = Object.FindObjectsOfType<Target>();
         var pictures = targets.SelectMany(t => t.GetComponentsInChildren<SpriteRenderer>()).Where(s => s.enabled).Select(s => s.name).Distinct();
         var camera = Camera.main;
-        return $"{string.Join(" | ", texts)} | player {(Vector2)Object.FindObjectOfType<Player>().transform.position}"
+        var player = Object.FindObjectOfType<Player>();
+        return $"{string.Join(" | ", texts)} | player {(Vector2)player.transform.position}"
             + $" | ball {(Vector2)Object.FindObjectOfType<Ball>().transform.position} | camera y {camera.transform.position.y:0.00} size {camera.orthographicSize:0.00}"
             + $" | {graphic.name.Replace("(Clone)", "")}, joints {(graphic.targetJoint.enabled ? "hold" : "let go")}"
             + $" | {targets.Length} targets: {string.Join(", ", pictures)} | explosions {ObjectPool.Inst.PooledObjects.Count(o => o.activeSelf)}"
             + $" | blood {(Object.FindObjectOfType<BallGFXParent>().BloodSplosion.enabled ? "shows" : "hidden")}"
-            + $" | indicator {(Object.FindObjectOfType<Player>().OffScreenIndicator.activeSelf ? "shows" : "hidden")}";
+            + $" | indicator {(player.OffScreenIndicator.activeSelf ? "shows" : "hidden")}";
     }
 }
