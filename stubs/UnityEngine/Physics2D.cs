@@ -96,10 +96,11 @@ namespace UnityEngine
             var touches = new List<(Collider2D, Collider2D)>();
             foreach (var a in colliders.Where(c => c.attachedRigidbody != null).ToList())
             {
+                var body = a.attachedRigidbody;
                 foreach (var b in colliders)
                 {
                     var other = b.attachedRigidbody;
-                    if (other == a.attachedRigidbody || (other != null && colliders.IndexOf(b) < colliders.IndexOf(a)))
+                    if (other == body || (other != null && colliders.IndexOf(b) < colliders.IndexOf(a)))
                     {
                         continue;
                     }
@@ -113,7 +114,6 @@ namespace UnityEngine
 
                     if (other == null && !a.isTrigger && !b.isTrigger)
                     {
-                        var body = a.attachedRigidbody;
                         body.position += normal * depth;
                         body.velocity -= normal * Math.Min(0, Vector2.Dot(body.velocity, normal));
                     }
@@ -173,9 +173,10 @@ namespace UnityEngine
                     var side = points[i] - points[i - 1];
                     var along = Math.Clamp(Vector2.Dot(center - points[i - 1], side) / Vector2.Dot(side, side), 0, 1);
                     var point = points[i - 1] + side * along;
-                    if ((center - point).magnitude < best)
+                    var away = (center - point).magnitude;
+                    if (away < best)
                     {
-                        best = (center - point).magnitude;
+                        best = away;
                         nearest = point;
                     }
                 }
