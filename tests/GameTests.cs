@@ -227,6 +227,7 @@ public class GameTests
     public void ObjectPoolReusesInactiveObjectsThenExpandsByTagOrGivesNull()
     {
         var pool = ObjectPool.Inst;
+        pool.PooledObjects.ForEach(o => o.name = "Explosion");
         var first = pool.GetPooledObject("TargetExplosion");
         first.SetActive(true);
         Assert.NotSame(first, pool.GetPooledObject("TargetExplosion"));

@@ -38,7 +38,7 @@ public class ObjectPool : MonoBehaviour
     {
         for (int i = 0; i < PooledObjects.Count; i++)
         {
-            if (!PooledObjects[i].activeInHierarchy && PooledObjects[i].name == tag)
+            if (!PooledObjects[i].activeInHierarchy && PooledObjects[i].tag == tag)
             {
                 return PooledObjects[i];
             }
