@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class SpawnSettings
 {
-    public static int[,] d = 
+    public static int[,] Bands = 
     {
         {1, 15, 5},
         {2, 15, 5},
@@ -50,10 +50,10 @@ public class TargetSpawner : MonoBehaviour
 
         var yDif = 0;
 
-        for(int i = 0, j = SpawnSettings.d.GetLength(0); i < j; i++)
+        for(int i = 0, j = SpawnSettings.Bands.GetLength(0); i < j; i++)
         {
-            int amt = SpawnSettings.d[i, 1];
-            int yMax = SpawnSettings.d[i, 2];
+            int amt = SpawnSettings.Bands[i, 1];
+            int yMax = SpawnSettings.Bands[i, 2];
 
             for(int k = 0; k < amt; k++)
             {
