@@ -127,8 +127,8 @@ public class Player : MonoBehaviour
             return;
         }
 
-        Ball newBall;
-        if(collision.gameObject.TryGetComponent(out newBall))
+        Ball collidingBall;
+        if(collision.gameObject.TryGetComponent(out collidingBall))
         {
             ReceiveBall();
         }
