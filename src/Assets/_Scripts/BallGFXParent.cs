@@ -150,11 +150,11 @@ public class BallGFXParent : MonoBehaviour
             Destroy(astronaut.gameObject);
         }
 
-        baby = Instantiate(prefabBaby, new Vector3(0, 0, 0), Quaternion.identity).GetComponent<BallGFX>();
-        child = Instantiate(prefabChild, new Vector3(0, 0, 0), Quaternion.identity).GetComponent<BallGFX>();
-        teenager = Instantiate(prefabTeenager, new Vector3(0, 0, 0), Quaternion.identity).GetComponent<BallGFX>();
-        adult = Instantiate(prefabAdult, new Vector3(0, 0, 0), Quaternion.identity).GetComponent<BallGFX>();
-        astronaut = Instantiate(prefabAstronaut, new Vector3(0, 0, 0), Quaternion.identity).GetComponent<BallGFX>();
+        baby = Instantiate(prefabBaby, Vector3.zero, Quaternion.identity).GetComponent<BallGFX>();
+        child = Instantiate(prefabChild, Vector3.zero, Quaternion.identity).GetComponent<BallGFX>();
+        teenager = Instantiate(prefabTeenager, Vector3.zero, Quaternion.identity).GetComponent<BallGFX>();
+        adult = Instantiate(prefabAdult, Vector3.zero, Quaternion.identity).GetComponent<BallGFX>();
+        astronaut = Instantiate(prefabAstronaut, Vector3.zero, Quaternion.identity).GetComponent<BallGFX>();
 
         baby.transform.parent = this.transform;
         child.transform.parent = this.transform;
