@@ -92,7 +92,7 @@ public class Ball : MonoBehaviour
     {
         if(RB.velocity.y > 0)
         {
-            RB.AddForce(((Vector2.left * (UnityEngine.Random.Range(-10.0f, 10.0f)) * 200)));
+            RB.AddForce(Vector2.left * UnityEngine.Random.Range(-10.0f, 10.0f) * 200);
         }
     }
 }
